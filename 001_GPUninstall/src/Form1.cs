@@ -16,7 +16,7 @@ namespace GP_Uninstall
             // Lets the runtime load private assemblies such as ProcessPrivileges from the Library
             // subfolder next to the program. This must run before InitializeComponent or any code
             // that needs them.
-            AppDomain.CurrentDomain.AppendPrivatePath(@"Library\");
+            AppDomain.CurrentDomain.AppendPrivatePath(@"Library/");
             InitializeComponent();
         }
         /// <summary>
@@ -38,9 +38,9 @@ namespace GP_Uninstall
                     // written. The existing access rules on the folder stay as they are.
                     DirectorySecurity directorySecurity = new DirectorySecurity();
                     directorySecurity.SetOwner(WindowsIdentity.GetCurrent().User);
-                    Directory.SetAccessControl("Granite Portable\\Settings\\data.gp", directorySecurity);
+                    Directory.SetAccessControl("Granite Portable/Settings/data.gp", directorySecurity);
                 }
-                string filename = "Granite Portable\\Settings\\data.gp";
+                string filename = "Granite Portable/Settings/data.gp";
                 FileSystemAccessRule fsar = new
                 FileSystemAccessRule("Everyone",
                FileSystemRights.FullControl, AccessControlType.Allow);
@@ -65,9 +65,9 @@ namespace GP_Uninstall
                 {
                     DirectorySecurity directorySecurity = new DirectorySecurity();
                     directorySecurity.SetOwner(WindowsIdentity.GetCurrent().User);
-                    Directory.SetAccessControl("Granite Portable\\Settings\\data1.gp", directorySecurity);
+                    Directory.SetAccessControl("Granite Portable/Settings/data1.gp", directorySecurity);
                 }
-                string filename = "Granite Portable\\Settings\\data1.gp";
+                string filename = "Granite Portable/Settings/data1.gp";
                 FileSystemAccessRule fsar = new
                 FileSystemAccessRule("Everyone",
                FileSystemRights.FullControl, AccessControlType.Allow);
@@ -91,9 +91,9 @@ namespace GP_Uninstall
                     // The class-id suffix makes the shell show this folder as a special object
                     // rather than a plain folder. It must be owned and made readable before it can
                     // be renamed below.
-                    Directory.SetAccessControl("Documents\\Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}", directorySecurity);
+                    Directory.SetAccessControl("Documents/Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}", directorySecurity);
                 }
-                string filename = "Documents\\Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}";
+                string filename = "Documents/Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}";
                 FileSystemAccessRule fsar = new
                 FileSystemAccessRule("Everyone",
                FileSystemRights.FullControl, AccessControlType.Allow);
@@ -109,10 +109,10 @@ namespace GP_Uninstall
             try
             {
                 //Rename
-                DirectoryInfo dInfo = new DirectoryInfo("Documents\\Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}");
+                DirectoryInfo dInfo = new DirectoryInfo("Documents/Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}");
                 // This needs the three vault steps above to have succeeded. If it fails, the
                 // attribute changes on Documents\Vault below hit a missing path and are skipped.
-                dInfo.MoveTo("Documents\\Vault");
+                dInfo.MoveTo("Documents/Vault");
                 progressBar1.Value = 20;
             }
             catch
@@ -124,7 +124,7 @@ namespace GP_Uninstall
                 progressBar1.Value = 22;
                 // File.SetAttributes also works on folder paths. Setting Normal clears the hidden
                 // and system flags.
-                System.IO.File.SetAttributes("Documents\\Vault", FileAttributes.Normal);
+                System.IO.File.SetAttributes("Documents/Vault", FileAttributes.Normal);
             }
             catch
             {
@@ -136,7 +136,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Programs folder
-                Directory.Delete("Granite Portable\\Programs", true);
+                Directory.Delete("Granite Portable/Programs", true);
                 progressBar1.Value = 24;
             }
             catch
@@ -146,7 +146,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Settings folder
-                Directory.Delete("Granite Portable\\Settings", true);
+                Directory.Delete("Granite Portable/Settings", true);
                 progressBar1.Value = 28;
             }
             catch
@@ -156,7 +156,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Library folder
-                Directory.Delete("Granite Portable\\Library", true);
+                Directory.Delete("Granite Portable/Library", true);
                 progressBar1.Value = 30;
             }
             catch
@@ -166,7 +166,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Granite Portable Shield.exe
-                File.Delete("Granite Portable\\Granite Portable Shield.exe");
+                File.Delete("Granite Portable/Granite Portable Shield.exe");
                 progressBar1.Value = 35;
             }
             catch
@@ -176,7 +176,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the GP_Update
-                File.Delete("Granite Portable\\GP_Update.exe");
+                File.Delete("Granite Portable/GP_Update.exe");
                 progressBar1.Value = 40;
             }
             catch
@@ -186,7 +186,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the EULA.txt
-                File.Delete("Granite Portable\\EULA.txt");
+                File.Delete("Granite Portable/EULA.txt");
                 progressBar1.Value = 45;
             }
             catch
@@ -196,7 +196,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Icons folder
-                Directory.Delete("Granite Portable\\Icons", true);
+                Directory.Delete("Granite Portable/Icons", true);
                 progressBar1.Value = 50;
             }
             catch
@@ -206,7 +206,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Read Me.txt
-                File.Delete("Granite Portable\\Read Me.txt");
+                File.Delete("Granite Portable/Read Me.txt");
                 progressBar1.Value = 55;
             }
             catch
@@ -216,7 +216,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Granite Portable Shield.exe.config
-                File.Delete("Granite Portable\\Granite Portable Shield.exe.config");
+                File.Delete("Granite Portable/Granite Portable Shield.exe.config");
                 progressBar1.Value = 60;
             }
             catch
@@ -262,7 +262,7 @@ namespace GP_Uninstall
             try
             {
                 //Delete the Fonts folder
-                Directory.Delete("Granite Portable\\Fonts", true);
+                Directory.Delete("Granite Portable/Fonts", true);
                 progressBar1.Value = 75;
             }
             catch
@@ -297,7 +297,7 @@ namespace GP_Uninstall
                 progressBar1.Value = 81;
                 // Repeats the unhide done earlier, in case the first attempt ran before the rename
                 // finished or failed.
-                File.SetAttributes("Documents\\Vault", FileAttributes.Normal);
+                File.SetAttributes("Documents/Vault", FileAttributes.Normal);
             }
             catch
             {
@@ -312,7 +312,7 @@ namespace GP_Uninstall
                 // desktop.ini, clear the read-only or system flag on the folder that makes the
                 // shell read desktop.ini, then delete desktop.ini. This restores the default
                 // folder look.
-                File.SetAttributes("Granite Portable\\desktop.ini", FileAttributes.Normal);
+                File.SetAttributes("Granite Portable/desktop.ini", FileAttributes.Normal);
             }
             catch
             {
@@ -323,7 +323,7 @@ namespace GP_Uninstall
                 //Granite Portable
                 progressBar1.Value = 83;
                 // The trailing separator is accepted, so the attributes go on the folder itself.
-                File.SetAttributes("Granite Portable\\", FileAttributes.Normal);
+                File.SetAttributes("Granite Portable/", FileAttributes.Normal);
             }
             catch
             {
@@ -333,7 +333,7 @@ namespace GP_Uninstall
             {
                 //Delete desktop.ini
                 progressBar1.Value = 84;
-                File.Delete("Granite Portable\\desktop.ini");
+                File.Delete("Granite Portable/desktop.ini");
             }
             catch
             {
@@ -343,7 +343,7 @@ namespace GP_Uninstall
             {
                 //desktop.ini
                 progressBar1.Value = 85;
-                File.SetAttributes("Documents\\Music\\desktop.ini", FileAttributes.Normal);
+                File.SetAttributes("Documents/Music/desktop.ini", FileAttributes.Normal);
             }
             catch
             {
@@ -353,7 +353,7 @@ namespace GP_Uninstall
             {
                 //Music
                 progressBar1.Value = 86;
-                File.SetAttributes("Documents\\Music\\", FileAttributes.Normal);
+                File.SetAttributes("Documents/Music/", FileAttributes.Normal);
             }
             catch
             {
@@ -363,7 +363,7 @@ namespace GP_Uninstall
             {
                 //delete desktop.ini
                 progressBar1.Value = 87;
-                File.Delete("Documents\\Music\\desktop.ini");
+                File.Delete("Documents/Music/desktop.ini");
             }
             catch
             {
@@ -373,7 +373,7 @@ namespace GP_Uninstall
             {
                 //desktop.ini
                 progressBar1.Value = 88;
-                File.SetAttributes("Documents\\Pictures\\desktop.ini", FileAttributes.Normal);
+                File.SetAttributes("Documents/Pictures/desktop.ini", FileAttributes.Normal);
             }
             catch
             {
@@ -383,7 +383,7 @@ namespace GP_Uninstall
             {
                 //Pictures
                 progressBar1.Value = 89;
-                File.SetAttributes("Documents\\Pictures\\", FileAttributes.Normal);
+                File.SetAttributes("Documents/Pictures/", FileAttributes.Normal);
             }
             catch
             {
@@ -392,7 +392,7 @@ namespace GP_Uninstall
             try
             {
                 progressBar1.Value = 90;
-                File.Delete("Documents\\Pictures\\desktop.ini");
+                File.Delete("Documents/Pictures/desktop.ini");
             }
             catch
             {
@@ -402,7 +402,7 @@ namespace GP_Uninstall
             {
                 //desktop.ini
                 progressBar1.Value = 91;
-                File.SetAttributes("Documents\\Videos\\desktop.ini", FileAttributes.Normal);
+                File.SetAttributes("Documents/Videos/desktop.ini", FileAttributes.Normal);
             }
             catch
             {
@@ -412,7 +412,7 @@ namespace GP_Uninstall
             {
                 //Videos
                 progressBar1.Value = 92;
-                File.SetAttributes("Documents\\Videos\\", FileAttributes.Normal);
+                File.SetAttributes("Documents/Videos/", FileAttributes.Normal);
             }
             catch
             {
@@ -421,7 +421,7 @@ namespace GP_Uninstall
             try
             {
                 progressBar1.Value = 93;
-                File.Delete("Documents\\Videos\\desktop.ini");
+                File.Delete("Documents/Videos/desktop.ini");
             }
             catch
             {
@@ -431,7 +431,7 @@ namespace GP_Uninstall
             {
                 //desktop.ini
                 progressBar1.Value = 94;
-                File.SetAttributes("Documents\\desktop.ini", FileAttributes.Normal);
+                File.SetAttributes("Documents/desktop.ini", FileAttributes.Normal);
             }
             catch
             {
@@ -441,7 +441,7 @@ namespace GP_Uninstall
             {
                 //Documents
                 progressBar1.Value = 95;
-                File.SetAttributes("Documents\\", FileAttributes.Normal);
+                File.SetAttributes("Documents/", FileAttributes.Normal);
             }
             catch
             {
@@ -450,7 +450,7 @@ namespace GP_Uninstall
             try
             {
                 progressBar1.Value = 96;
-                File.Delete("Documents\\desktop.ini");
+                File.Delete("Documents/desktop.ini");
             }
             catch
             {
@@ -460,7 +460,7 @@ namespace GP_Uninstall
             {
                 //desktop.ini
                 progressBar1.Value = 97;
-                File.SetAttributes("Documents\\Downloads\\desktop.ini", FileAttributes.Normal);
+                File.SetAttributes("Documents/Downloads/desktop.ini", FileAttributes.Normal);
             }
             catch
             {
@@ -470,7 +470,7 @@ namespace GP_Uninstall
             {
                 //Downloads
                 progressBar1.Value = 98;
-                File.SetAttributes("Documents\\Downloads\\", FileAttributes.Normal);
+                File.SetAttributes("Documents/Downloads/", FileAttributes.Normal);
             }
             catch
             {
@@ -479,7 +479,7 @@ namespace GP_Uninstall
             try
             {
                 progressBar1.Value = 99;
-                File.Delete("Documents\\Downloads\\desktop.ini");
+                File.Delete("Documents/Downloads/desktop.ini");
             }
             catch
             {

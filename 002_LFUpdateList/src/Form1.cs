@@ -49,9 +49,9 @@ namespace LF_Update_List
         {
             try
             {
-                string[] read = File.ReadAllLines(@"Granite Portable\settings\settings.gp");
+                string[] read = File.ReadAllLines(@"Granite Portable/settings/settings.gp");
                 string shareusagedata = read[6];
-                string errorctx = File.ReadAllText(@"Granite Portable\settings\Error_Log.gp");
+                string errorctx = File.ReadAllText(@"Granite Portable/settings/Error_Log.gp");
                 if (shareusagedata == "shareusagedata=true")
                 {
                     NetworkCredential loginInfo = new NetworkCredential("support@vendor.example", "YOUR_SMTP_PASSWORD");
@@ -92,9 +92,9 @@ namespace LF_Update_List
             }
             catch
             {
-                if (File.Exists(@"Granite Portable\Settings\Error_Log.gp"))
+                if (File.Exists(@"Granite Portable/Settings/Error_Log.gp"))
                 {
-                    StreamWriter sw3 = new StreamWriter(@"Granite Portable\Settings\Error_Log.gp", true);
+                    StreamWriter sw3 = new StreamWriter(@"Granite Portable/Settings/Error_Log.gp", true);
                     sw3.WriteLine();
                     sw3.WriteLine("Error 000004");
                     sw3.WriteLine(DateTime.Now);
@@ -104,7 +104,7 @@ namespace LF_Update_List
                 }
                 else
                 {
-                    StreamWriter sw3 = new StreamWriter(@"Granite Portable\Settings\Error_Log.gp");
+                    StreamWriter sw3 = new StreamWriter(@"Granite Portable/Settings/Error_Log.gp");
                     sw3.WriteLine("Error 000004");
                     sw3.WriteLine(DateTime.Now);
                     sw3.WriteLine("OS Version: " + Environment.OSVersion);
@@ -119,9 +119,9 @@ namespace LF_Update_List
             }
             catch
             {
-                if (File.Exists(@"Granite Portable\Settings\Error_Log.gp"))
+                if (File.Exists(@"Granite Portable/Settings/Error_Log.gp"))
                 {
-                    StreamWriter sw3 = new StreamWriter(@"Granite Portable\Settings\Error_Log.gp", true);
+                    StreamWriter sw3 = new StreamWriter(@"Granite Portable/Settings/Error_Log.gp", true);
                     sw3.WriteLine();
                     sw3.WriteLine("Error 000006");
                     sw3.WriteLine(DateTime.Now);
@@ -131,7 +131,7 @@ namespace LF_Update_List
                 }
                 else
                 {
-                    StreamWriter sw3 = new StreamWriter(@"Granite Portable\Settings\Error_Log.gp");
+                    StreamWriter sw3 = new StreamWriter(@"Granite Portable/Settings/Error_Log.gp");
                     sw3.WriteLine("Error 000006");
                     sw3.WriteLine(DateTime.Now);
                     sw3.WriteLine("OS Version: " + Environment.OSVersion);
@@ -150,9 +150,9 @@ namespace LF_Update_List
             }
             catch
             {
-                if (File.Exists(@"Granite Portable\Settings\Error_Log.gp"))
+                if (File.Exists(@"Granite Portable/Settings/Error_Log.gp"))
                 {
-                    StreamWriter sw3 = new StreamWriter(@"Granite Portable\Settings\Error_Log.gp", true);
+                    StreamWriter sw3 = new StreamWriter(@"Granite Portable/Settings/Error_Log.gp", true);
                     sw3.WriteLine();
                     sw3.WriteLine("Error 000005");
                     sw3.WriteLine(DateTime.Now);
@@ -162,7 +162,7 @@ namespace LF_Update_List
                 }
                 else
                 {
-                    StreamWriter sw3 = new StreamWriter(@"Granite Portable\Settings\Error_Log.gp");
+                    StreamWriter sw3 = new StreamWriter(@"Granite Portable/Settings/Error_Log.gp");
                     sw3.WriteLine("Error 000005");
                     sw3.WriteLine(DateTime.Now);
                     sw3.WriteLine("OS Version: " + Environment.OSVersion);
@@ -191,12 +191,12 @@ namespace LF_Update_List
             ds.SetAccessRuleProtection(true, true);
             di.SetAccessControl(ds);
 
-            Directory.CreateDirectory("Documents\\Music\\");
-            Directory.CreateDirectory("Documents\\Pictures\\");
-            Directory.CreateDirectory("Documents\\Videos\\");
-            Directory.CreateDirectory("Documents\\Downloads\\");
-            Directory.CreateDirectory("Documents\\Vault\\");
-            Directory.CreateDirectory("Granite Portable\\Icons\\");
+            Directory.CreateDirectory("Documents/Music/");
+            Directory.CreateDirectory("Documents/Pictures/");
+            Directory.CreateDirectory("Documents/Videos/");
+            Directory.CreateDirectory("Documents/Downloads/");
+            Directory.CreateDirectory("Documents/Vault/");
+            Directory.CreateDirectory("Granite Portable/Icons/");
             this.progressBar1.Value = 5;
             downloadicons(null, null);
         }
@@ -211,7 +211,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Documents" +
-    ".ico"), "Granite Portable\\Icons\\Documents.ico");
+    ".ico"), "Granite Portable/Icons/Documents.ico");
             this.progressBar1.Value = 7;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadicons1);
         }
@@ -226,7 +226,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Downloads" +
-    ".ico"), "Granite Portable\\Icons\\Downloads.ico");
+    ".ico"), "Granite Portable/Icons/Downloads.ico");
             this.progressBar1.Value = 9;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadicons2);
         }
@@ -241,7 +241,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/GP_Folder" +
-    ".ico"), "Granite Portable\\Icons\\GP_Folder.ico");
+    ".ico"), "Granite Portable/Icons/GP_Folder.ico");
             this.progressBar1.Value = 11;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadicons3);
         }
@@ -256,7 +256,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Icon.i" +
-    "co"), "Granite Portable\\Icons\\Icon.ico");
+    "co"), "Granite Portable/Icons/Icon.ico");
             this.progressBar1.Value = 13;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadicons4);
         }
@@ -271,7 +271,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Music.i" +
-    "co"), "Granite Portable\\Icons\\Music.ico");
+    "co"), "Granite Portable/Icons/Music.ico");
             this.progressBar1.Value = 15;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadicons5);
         }
@@ -286,7 +286,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Pictur" +
-    "es.ico"), "Granite Portable\\Icons\\Pictures.ico");
+    "es.ico"), "Granite Portable/Icons/Pictures.ico");
             this.progressBar1.Value = 17;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadicons6);
         }
@@ -301,7 +301,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Videos" +
-    ".ico"), "Granite Portable\\Icons\\Videos.ico");
+    ".ico"), "Granite Portable/Icons/Videos.ico");
             this.progressBar1.Value = 19;
             downloadicons.DownloadFileCompleted += new AsyncCompletedEventHandler(createdesktopini);
         }
@@ -317,7 +317,7 @@ namespace LF_Update_List
             try
             {
                 this.updateprogress.Text = "Applying Folder Customizations";
-                StreamWriter sw = new StreamWriter("Granite Portable\\desktop.ini");
+                StreamWriter sw = new StreamWriter("Granite Portable/desktop.ini");
                 sw.WriteLine("[.ShellClassInfo]");
                 sw.WriteLine("LocalizedResourceName=Granite Portable");
                 sw.WriteLine("NoSharing=1");
@@ -332,7 +332,7 @@ namespace LF_Update_List
             // Music.
             try
             {
-                StreamWriter sw = new StreamWriter("Documents\\Music\\desktop.ini");
+                StreamWriter sw = new StreamWriter("Documents/Music/desktop.ini");
                 sw.WriteLine("[.ShellClassInfo]");
                 sw.WriteLine("LocalizedResourceName=Music");
                 sw.WriteLine("NoSharing=1");
@@ -347,7 +347,7 @@ namespace LF_Update_List
             // Pictures.
             try
             {
-                StreamWriter sw = new StreamWriter("Documents\\Pictures\\desktop.ini");
+                StreamWriter sw = new StreamWriter("Documents/Pictures/desktop.ini");
                 sw.WriteLine("[.ShellClassInfo]");
                 sw.WriteLine("LocalizedResourceName=Pictures");
                 sw.WriteLine("NoSharing=1");
@@ -362,7 +362,7 @@ namespace LF_Update_List
             // Videos.
             try
             {
-                StreamWriter sw = new StreamWriter("Documents\\Videos\\desktop.ini");
+                StreamWriter sw = new StreamWriter("Documents/Videos/desktop.ini");
                 sw.WriteLine("[.ShellClassInfo]");
                 sw.WriteLine("LocalizedResourceName=Videos");
                 sw.WriteLine("NoSharing=1");
@@ -377,7 +377,7 @@ namespace LF_Update_List
             // Documents.
             try
             {
-                StreamWriter sw = new StreamWriter("Documents\\desktop.ini");
+                StreamWriter sw = new StreamWriter("Documents/desktop.ini");
                 sw.WriteLine("[.ShellClassInfo]");
                 sw.WriteLine("LocalizedResourceName=Documents");
                 sw.WriteLine("NoSharing=1");
@@ -392,7 +392,7 @@ namespace LF_Update_List
             // Downloads.
             try
             {
-                StreamWriter sw = new StreamWriter("Documents\\Downloads\\desktop.ini");
+                StreamWriter sw = new StreamWriter("Documents/Downloads/desktop.ini");
                 sw.WriteLine("[.ShellClassInfo]");
                 sw.WriteLine("LocalizedResourceName=Downloads");
                 sw.WriteLine("NoSharing=1");
@@ -408,18 +408,18 @@ namespace LF_Update_List
             try
             {
                 this.updateprogress.Text = "Applying Folder Attributes";
-                File.SetAttributes("Granite Portable\\desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
-                File.SetAttributes("Granite Portable\\", FileAttributes.System);
-                File.SetAttributes("Documents\\Music\\desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
-                File.SetAttributes("Documents\\Music\\", FileAttributes.System);
-                File.SetAttributes("Documents\\Pictures\\desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
-                File.SetAttributes("Documents\\Pictures\\", FileAttributes.System);
-                File.SetAttributes("Documents\\Videos\\desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
-                File.SetAttributes("Documents\\Videos\\", FileAttributes.System);
-                File.SetAttributes("Documents\\desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
-                File.SetAttributes("Documents\\", FileAttributes.System);
-                File.SetAttributes("Documents\\Downloads\\desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
-                File.SetAttributes("Documents\\Downloads\\", FileAttributes.System);
+                File.SetAttributes("Granite Portable/desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                File.SetAttributes("Granite Portable/", FileAttributes.System);
+                File.SetAttributes("Documents/Music/desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                File.SetAttributes("Documents/Music/", FileAttributes.System);
+                File.SetAttributes("Documents/Pictures/desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                File.SetAttributes("Documents/Pictures/", FileAttributes.System);
+                File.SetAttributes("Documents/Videos/desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                File.SetAttributes("Documents/Videos/", FileAttributes.System);
+                File.SetAttributes("Documents/desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                File.SetAttributes("Documents/", FileAttributes.System);
+                File.SetAttributes("Documents/Downloads/desktop.ini", FileAttributes.ReadOnly | FileAttributes.Hidden | FileAttributes.System);
+                File.SetAttributes("Documents/Downloads/", FileAttributes.System);
                 this.progressBar1.Value = 32;
             }
             catch
@@ -439,7 +439,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Shield";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Granite" +
-    " Portable Shield.exe"), "Granite Portable\\Granite Portable Shield.exe");
+    " Portable Shield.exe"), "Granite Portable/Granite Portable Shield.exe");
             this.progressBar1.Value = 35;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed1);
         }
@@ -468,7 +468,7 @@ namespace LF_Update_List
         {
             this.updateprogress.Text = "Downloading License";
             var client = new WebClient();
-            client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/EULA.txt"), "Granite Portable\\EULA.txt");
+            client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/EULA.txt"), "Granite Portable/EULA.txt");
             this.progressBar1.Value = 45;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed5);
         }
@@ -483,7 +483,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Uninstaller";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/GP_Unins" +
-    "tall.exe"), "Granite Portable\\GP_Uninstall.exe");
+    "tall.exe"), "Granite Portable/GP_Uninstall.exe");
             this.progressBar1.Value = 50;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed9);
         }
@@ -498,7 +498,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable config file";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Granite" +
-    " Portable Shield.exe.config"), "Granite Portable\\Granite Portable Shield.exe.config");
+    " Portable Shield.exe.config"), "Granite Portable/Granite Portable Shield.exe.config");
             this.progressBar1.Value = 55;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme1);
         }
@@ -513,7 +513,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Black - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Black - Menu.jpg");
+    "ound/Default - Black - Menu.jpg"), "Granite Portable/Settings/Background/Default - Black - Menu.jpg");
             this.progressBar1.Value = 60;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme2);
         }
@@ -528,7 +528,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Black.jpg"), "Granite Portable\\Settings\\Background\\Default - Black.jpg");
+    "ound/Default - Black.jpg"), "Granite Portable/Settings/Background/Default - Black.jpg");
             this.progressBar1.Value = 61;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme3);
         }
@@ -543,7 +543,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Brown.jpg"), "Granite Portable\\Settings\\Background\\Default - Brown.jpg");
+    "ound/Default - Brown.jpg"), "Granite Portable/Settings/Background/Default - Brown.jpg");
             this.progressBar1.Value = 62;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme4);
         }
@@ -558,7 +558,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Brown - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Brown - Menu.jpg");
+    "ound/Default - Brown - Menu.jpg"), "Granite Portable/Settings/Background/Default - Brown - Menu.jpg");
             this.progressBar1.Value = 63;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme5);
         }
@@ -573,7 +573,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Cyan.jpg"), "Granite Portable\\Settings\\Background\\Default - Cyan.jpg");
+    "ound/Default - Cyan.jpg"), "Granite Portable/Settings/Background/Default - Cyan.jpg");
             this.progressBar1.Value = 64;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme6);
         }
@@ -588,7 +588,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Cyan - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Cyan - Menu.jpg");
+    "ound/Default - Cyan - Menu.jpg"), "Granite Portable/Settings/Background/Default - Cyan - Menu.jpg");
             this.progressBar1.Value = 65;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme7);
         }
@@ -603,7 +603,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Fuchsia.jpg"), "Granite Portable\\Settings\\Background\\Default - Fuchsia.jpg");
+    "ound/Default - Fuchsia.jpg"), "Granite Portable/Settings/Background/Default - Fuchsia.jpg");
             this.progressBar1.Value = 66;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme8);
         }
@@ -618,7 +618,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Fuchsia - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Fuchsia - Menu.jpg");
+    "ound/Default - Fuchsia - Menu.jpg"), "Granite Portable/Settings/Background/Default - Fuchsia - Menu.jpg");
             this.progressBar1.Value = 67;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme9);
         }
@@ -633,7 +633,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Gold.jpg"), "Granite Portable\\Settings\\Background\\Default - Gold.jpg");
+    "ound/Default - Gold.jpg"), "Granite Portable/Settings/Background/Default - Gold.jpg");
             this.progressBar1.Value = 68;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme10);
         }
@@ -648,7 +648,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Gold - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Gold - Menu.jpg");
+    "ound/Default - Gold - Menu.jpg"), "Granite Portable/Settings/Background/Default - Gold - Menu.jpg");
             this.progressBar1.Value = 69;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme11);
         }
@@ -663,7 +663,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Gray.jpg"), "Granite Portable\\Settings\\Background\\Default - Gray.jpg");
+    "ound/Default - Gray.jpg"), "Granite Portable/Settings/Background/Default - Gray.jpg");
             this.progressBar1.Value = 70;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme12);
         }
@@ -678,7 +678,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Gray - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Gray - Menu.jpg");
+    "ound/Default - Gray - Menu.jpg"), "Granite Portable/Settings/Background/Default - Gray - Menu.jpg");
             this.progressBar1.Value = 71;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme13);
         }
@@ -693,7 +693,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Green.jpg"), "Granite Portable\\Settings\\Background\\Default - Green.jpg");
+    "ound/Default - Green.jpg"), "Granite Portable/Settings/Background/Default - Green.jpg");
             this.progressBar1.Value = 72;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme14);
         }
@@ -708,7 +708,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Green - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Green - Menu.jpg");
+    "ound/Default - Green - Menu.jpg"), "Granite Portable/Settings/Background/Default - Green - Menu.jpg");
             this.progressBar1.Value = 73;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme15);
         }
@@ -723,7 +723,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Indigo.jpg"), "Granite Portable\\Settings\\Background\\Default - Indigo.jpg");
+    "ound/Default - Indigo.jpg"), "Granite Portable/Settings/Background/Default - Indigo.jpg");
             this.progressBar1.Value = 74;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme16);
         }
@@ -738,7 +738,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Indigo - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Indigo - Menu.jpg");
+    "ound/Default - Indigo - Menu.jpg"), "Granite Portable/Settings/Background/Default - Indigo - Menu.jpg");
             this.progressBar1.Value = 75;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme17);
         }
@@ -753,7 +753,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Lime.jpg"), "Granite Portable\\Settings\\Background\\Default - Lime.jpg");
+    "ound/Default - Lime.jpg"), "Granite Portable/Settings/Background/Default - Lime.jpg");
             this.progressBar1.Value = 76;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme18);
         }
@@ -768,7 +768,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Lime - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Lime - Menu.jpg");
+    "ound/Default - Lime - Menu.jpg"), "Granite Portable/Settings/Background/Default - Lime - Menu.jpg");
             this.progressBar1.Value = 77;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme19);
         }
@@ -783,7 +783,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Orange.jpg"), "Granite Portable\\Settings\\Background\\Default - Orange.jpg");
+    "ound/Default - Orange.jpg"), "Granite Portable/Settings/Background/Default - Orange.jpg");
             this.progressBar1.Value = 78;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme20);
         }
@@ -798,7 +798,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Orange - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Orange - Menu.jpg");
+    "ound/Default - Orange - Menu.jpg"), "Granite Portable/Settings/Background/Default - Orange - Menu.jpg");
             this.progressBar1.Value = 79;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme21);
         }
@@ -813,7 +813,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Pink.jpg"), "Granite Portable\\Settings\\Background\\Default - Pink.jpg");
+    "ound/Default - Pink.jpg"), "Granite Portable/Settings/Background/Default - Pink.jpg");
             this.progressBar1.Value = 80;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme22);
         }
@@ -828,7 +828,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Pink - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Pink - Menu.jpg");
+    "ound/Default - Pink - Menu.jpg"), "Granite Portable/Settings/Background/Default - Pink - Menu.jpg");
             this.progressBar1.Value = 81;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme23);
         }
@@ -843,7 +843,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Purple.jpg"), "Granite Portable\\Settings\\Background\\Default - Purple.jpg");
+    "ound/Default - Purple.jpg"), "Granite Portable/Settings/Background/Default - Purple.jpg");
             this.progressBar1.Value = 82;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme24);
         }
@@ -858,7 +858,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Purple - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Purple - Menu.jpg");
+    "ound/Default - Purple - Menu.jpg"), "Granite Portable/Settings/Background/Default - Purple - Menu.jpg");
             this.progressBar1.Value = 83;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme25);
         }
@@ -873,7 +873,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Red.jpg"), "Granite Portable\\Settings\\Background\\Default - Red.jpg");
+    "ound/Default - Red.jpg"), "Granite Portable/Settings/Background/Default - Red.jpg");
             this.progressBar1.Value = 84;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme26);
         }
@@ -888,7 +888,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Red - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Red - Menu.jpg");
+    "ound/Default - Red - Menu.jpg"), "Granite Portable/Settings/Background/Default - Red - Menu.jpg");
             this.progressBar1.Value = 85;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme27);
         }
@@ -903,7 +903,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Sand.jpg"), "Granite Portable\\Settings\\Background\\Default - Sand.jpg");
+    "ound/Default - Sand.jpg"), "Granite Portable/Settings/Background/Default - Sand.jpg");
             this.progressBar1.Value = 86;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme28);
         }
@@ -918,7 +918,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Sand - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Sand - Menu.jpg");
+    "ound/Default - Sand - Menu.jpg"), "Granite Portable/Settings/Background/Default - Sand - Menu.jpg");
             this.progressBar1.Value = 87;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme29);
         }
@@ -933,7 +933,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Teal.jpg"), "Granite Portable\\Settings\\Background\\Default - Teal.jpg");
+    "ound/Default - Teal.jpg"), "Granite Portable/Settings/Background/Default - Teal.jpg");
             this.progressBar1.Value = 88;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme30);
         }
@@ -948,7 +948,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Teal - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Teal - Menu.jpg");
+    "ound/Default - Teal - Menu.jpg"), "Granite Portable/Settings/Background/Default - Teal - Menu.jpg");
             this.progressBar1.Value = 89;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme31);
         }
@@ -963,7 +963,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - White.jpg"), "Granite Portable\\Settings\\Background\\Default - White.jpg");
+    "ound/Default - White.jpg"), "Granite Portable/Settings/Background/Default - White.jpg");
             this.progressBar1.Value = 90;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme32);
         }
@@ -978,7 +978,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - White - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - White - Menu.jpg");
+    "ound/Default - White - Menu.jpg"), "Granite Portable/Settings/Background/Default - White - Menu.jpg");
             this.progressBar1.Value = 91;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme33);
         }
@@ -993,7 +993,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Yellow.jpg"), "Granite Portable\\Settings\\Background\\Default - Yellow.jpg");
+    "ound/Default - Yellow.jpg"), "Granite Portable/Settings/Background/Default - Yellow.jpg");
             this.progressBar1.Value = 92;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme34);
         }
@@ -1008,7 +1008,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Yellow - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Yellow - Menu.jpg");
+    "ound/Default - Yellow - Menu.jpg"), "Granite Portable/Settings/Background/Default - Yellow - Menu.jpg");
             this.progressBar1.Value = 93;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme35);
         }
@@ -1023,7 +1023,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Blue - Menu.jpg"), "Granite Portable\\Settings\\Background\\Default - Blue - Menu.jpg");
+    "ound/Default - Blue - Menu.jpg"), "Granite Portable/Settings/Background/Default - Blue - Menu.jpg");
             this.progressBar1.Value = 94;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme36);
         }
@@ -1038,7 +1038,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
-    "ound/Default - Blue.jpg"), "Granite Portable\\Settings\\Background\\Default - Blue.jpg");
+    "ound/Default - Blue.jpg"), "Granite Portable/Settings/Background/Default - Blue.jpg");
             this.progressBar1.Value = 95;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(settings);
         }
@@ -1053,7 +1053,7 @@ namespace LF_Update_List
             this.updateprogress.Text = "Applying Settings";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/setting" +
-    "s.gp"), "Granite Portable\\Settings\\settings.gp");
+    "s.gp"), "Granite Portable/Settings/settings.gp");
             this.progressBar1.Value = 98;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Finished);
         }

@@ -30,10 +30,10 @@ namespace Granite_Portable_Shield
 
                 if (file_name.Contains(".gptheme"))
                 {
-                    File.Copy(path_, "Granite Portable\\Settings\\Background\\temp.gz", true);
+                    File.Copy(path_, "Granite Portable/Settings/Background/temp.gz", true);
 
-                    string zipFileToExtract = "Granite Portable\\Settings\\Background\\temp.gz";
-                    string directoryToExtractTo = "Granite Portable\\Settings\\Background\\";
+                    string zipFileToExtract = "Granite Portable/Settings/Background/temp.gz";
+                    string directoryToExtractTo = "Granite Portable/Settings/Background/";
 
                     using (ZipFile zip = ZipFile.Read(zipFileToExtract))
                     {
@@ -45,9 +45,9 @@ namespace Granite_Portable_Shield
                             }
                             catch
                             {
-                                if (File.Exists("Granite Portable\\Settings\\Error_Log.gp") == true)
+                                if (File.Exists("Granite Portable/Settings/Error_Log.gp") == true)
                                 {
-                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable\\Settings\\Error_Log.gp", true);
+                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable/Settings/Error_Log.gp", true);
                                     file.WriteLine();
                                     file.WriteLine("Error 500001");
                                     file.WriteLine(DateTime.Now);
@@ -57,7 +57,7 @@ namespace Granite_Portable_Shield
                                 }
                                 else
                                 {
-                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable\\Settings\\Error_Log.gp");
+                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable/Settings/Error_Log.gp");
                                     file.WriteLine("Error 500001");
                                     file.WriteLine(DateTime.Now);
                                     file.WriteLine("OS Version: " + Environment.OSVersion);
@@ -68,16 +68,16 @@ namespace Granite_Portable_Shield
                         }
                     }
 
-                    File.Delete("Granite Portable\\Settings\\Background\\temp.gz");
+                    File.Delete("Granite Portable/Settings/Background/temp.gz");
                     MessageBox.Show("Your theme has been installed.");
                     this.Close();
                 }
                 else if (file_name.Contains(".gpadd"))
                 {
-                    File.Copy(path_, "Granite Portable\\temp.gz", true);
+                    File.Copy(path_, "Granite Portable/temp.gz", true);
 
-                    string zipFileToExtract = "Granite Portable\\temp.gz";
-                    string directoryToExtractTo = "Granite Portable\\";
+                    string zipFileToExtract = "Granite Portable/temp.gz";
+                    string directoryToExtractTo = "Granite Portable/";
 
                     using (ZipFile zip = ZipFile.Read(zipFileToExtract))
                     {
@@ -89,9 +89,9 @@ namespace Granite_Portable_Shield
                             }
                             catch
                             {
-                                if (File.Exists("Granite Portable\\Settings\\Error_Log.gp") == true)
+                                if (File.Exists("Granite Portable/Settings/Error_Log.gp") == true)
                                 {
-                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable\\Settings\\Error_Log.gp", true);
+                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable/Settings/Error_Log.gp", true);
                                     file.WriteLine();
                                     file.WriteLine("Error 500002");
                                     file.WriteLine(DateTime.Now);
@@ -101,7 +101,7 @@ namespace Granite_Portable_Shield
                                 }
                                 else
                                 {
-                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable\\Settings\\Error_Log.gp");
+                                    System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable/Settings/Error_Log.gp");
                                     file.WriteLine("Error 500002");
                                     file.WriteLine(DateTime.Now);
                                     file.WriteLine("OS Version: " + Environment.OSVersion);
@@ -112,7 +112,7 @@ namespace Granite_Portable_Shield
                         }
                     }
 
-                    File.Delete("Granite Portable\\temp.gz");
+                    File.Delete("Granite Portable/temp.gz");
                     MessageBox.Show("Your add-on has been installed.");
                     this.Close();
                 }
