@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GranitePortable.Tests
+{
+    /// <summary>
+    /// A made drive: a temp folder that is the current directory until disposed.
+    /// </summary>
+    sealed class Drive : IDisposable
+    {
+        public readonly string Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+        private readonly string previous = Environment.CurrentDirectory;
+
+        public Drive(params string[] folders)
+        {
+            Directory.CreateDirectory(Root);
+            foreach (string folder in folders)
+            {
+                Directory.CreateDirectory(Path(folder));
+            }
+            Environment.CurrentDirectory = Root;
+        }
+
+        public string Path(string relative)
+        {
+            return System.IO.Path.Combine(Root, relative);
+        }
+
+        public void Write(string relative, string text)
+        {
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Path(relative)));
+            File.WriteAllText(Path(relative), text);
+        }
+
+        public string Read(string relative)
+        {
+            return File.ReadAllText(Path(relative));
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = previous;
+            Directory.Delete(Root, true);
+        }
+    }
+
+    /// <summary>
+    /// Answers the program's message boxes and its open-file dialog from a WinForms timer, as a
+    /// user would. Past the deadline it closes every open form, so nothing waits forever.
+    /// </summary>
+    sealed class User : IDisposable
+    {
+        public readonly List<string> Messages = new List<string>();
+        public bool TimedOut;
+        private readonly Timer timer = new Timer { Interval = 100 };
+        private readonly DateTime deadline;
+        private readonly string answer;
+        private readonly string fileToOpen;
+
+        public User(string answer, string fileToOpen = null, int seconds = 60)
+        {
+            this.answer = answer;
+            this.fileToOpen = fileToOpen;
+            deadline = DateTime.Now.AddSeconds(seconds);
+            timer.Tick += Tick;
+            timer.Start();
+        }
+
+        private void Tick(object sender, EventArgs e)
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (DateTime.Now > deadline)
+                {
+                    TimedOut = true;
+                    form.Close();
+                    continue;
+                }
+                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                Button open = Find<Button>(form).FirstOrDefault(b => b.Text == "Open");
+                if (text != null)
+                {
+                    Messages.Add((string)text.GetValue(form));
+                    Find<Button>(form).First(b => b.Text == answer).PerformClick();
+                }
+                else if (open != null && fileToOpen != null)
+                {
+                    Find<ComboBox>(form).ElementAt(1).Text = fileToOpen;
+                    open.PerformClick();
+                }
+            }
+        }
+
+        private static IEnumerable<T> Find<T>(Control parent) where T : Control
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (control is T found)
+                {
+                    yield return found;
+                }
+                foreach (T inner in Find<T>(control))
+                {
+                    yield return inner;
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            timer.Dispose();
+        }
+    }
+}
