@@ -49,9 +49,9 @@ namespace LF_Update_List
         {
             try
             {
-                string[] read = File.ReadAllLines(@"Granite Portable/settings/settings.gp");
+                string[] read = File.ReadAllLines(@"Granite Portable/Settings/settings.gp");
                 string shareusagedata = read[6];
-                string errorctx = File.ReadAllText(@"Granite Portable/settings/Error_Log.gp");
+                string errorctx = File.ReadAllText(@"Granite Portable/Settings/Error_Log.gp");
                 if (shareusagedata == "shareusagedata=true")
                 {
                     NetworkCredential loginInfo = new NetworkCredential("support@vendor.example", "YOUR_SMTP_PASSWORD");
@@ -182,14 +182,20 @@ namespace LF_Update_List
             // Create the subdirectory.
             this.updateprogress.Text = "Creating New Directories";
             DirectoryInfo di = Directory.CreateDirectory("Documents");
-            DirectorySecurity ds = di.GetAccessControl();
-            // Disable inheritance on di folder, keeping the inherited rules as explicit ones.
-            ds.SetAccessRuleProtection(true, true);
-            di.SetAccessControl(ds);
+            try
+            {
+                DirectorySecurity ds = di.GetAccessControl();
+                // Disable inheritance on di folder, keeping the inherited rules as explicit ones.
+                ds.SetAccessRuleProtection(true, true);
+                di.SetAccessControl(ds);
 
-            di = Directory.CreateDirectory("Granite Portable");
-            ds.SetAccessRuleProtection(true, true);
-            di.SetAccessControl(ds);
+                di = Directory.CreateDirectory("Granite Portable");
+                ds.SetAccessRuleProtection(true, true);
+                di.SetAccessControl(ds);
+            }
+            catch
+            {
+            }
 
             Directory.CreateDirectory("Documents/Music/");
             Directory.CreateDirectory("Documents/Pictures/");

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -52,6 +55,54 @@ namespace GranitePortable.Tests
     }
 
     /// <summary>
+    /// A python3 server from Debian's packages (http.server or smtpd) on this machine, started for
+    /// a test and stopped after; what it printed is read once it has stopped.
+    /// </summary>
+    sealed class Server : IDisposable
+    {
+        private readonly Process process;
+
+        public Server(int port, string arguments)
+        {
+            process = Process.Start(new ProcessStartInfo("python3", "-u " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            });
+            process.ErrorDataReceived += delegate { };
+            process.BeginErrorReadLine();
+            for (int tries = 0; ; tries++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    return;
+                }
+                catch (SocketException) when (tries < 100 && !process.HasExited)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        public string Printed()
+        {
+            Dispose();
+            return process.StandardOutput.ReadToEnd();
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill();
+            }
+            process.WaitForExit(10000);
+        }
+    }
+
+    /// <summary>
     /// Answers the program's message boxes and its open-file dialog from a WinForms timer, as a
     /// user would. Past the deadline it closes every open form, so nothing waits forever.
     /// </summary>
@@ -59,7 +110,7 @@ namespace GranitePortable.Tests
     {
         public readonly List<string> Messages = new List<string>();
         public bool TimedOut;
-        private readonly Timer timer = new Timer { Interval = 100 };
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
         private readonly DateTime deadline;
         private readonly string answer;
         private readonly string fileToOpen;
@@ -88,7 +139,7 @@ namespace GranitePortable.Tests
                 if (text != null)
                 {
                     Messages.Add((string)text.GetValue(form));
-                    Find<Button>(form).First(b => b.Text == answer).PerformClick();
+                    (Find<Button>(form).FirstOrDefault(b => b.Text == answer) ?? Find<Button>(form).First()).PerformClick();
                 }
                 else if (open != null && fileToOpen != null)
                 {

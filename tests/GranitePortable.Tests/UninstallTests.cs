@@ -48,8 +48,8 @@ namespace GranitePortable.Tests
 
         private static void AssertRemoved(Drive drive, string[] files)
         {
-            Assert.Empty(files.Where(file => File.Exists(drive.Path(file))));
-            Assert.Empty(new[] { "Programs", "Settings", "Library", "Icons", "Fonts" }.Where(folder => Directory.Exists(drive.Path("Granite Portable/" + folder))));
+            Assert.DoesNotContain(files, file => File.Exists(drive.Path(file)));
+            Assert.DoesNotContain(new[] { "Programs", "Settings", "Library", "Icons", "Fonts" }, folder => Directory.Exists(drive.Path("Granite Portable/" + folder)));
             Assert.All(UserFiles, file => Assert.True(File.Exists(drive.Path(file)), file));
         }
 
