@@ -104,12 +104,14 @@ namespace GranitePortable.Tests
 
     /// <summary>
     /// Answers the program's message boxes and its open-file dialog from a WinForms timer, as a
-    /// user would. Past the deadline it closes every open form, so nothing waits forever.
+    /// user would. The presses are posted, so the timer goes on ticking in the modal loops they
+    /// start; past the deadline it closes every open form, so nothing waits forever.
     /// </summary>
     sealed class User : IDisposable
     {
         public readonly List<string> Messages = new List<string>();
         public bool TimedOut;
+        private readonly HashSet<Form> answered = new HashSet<Form>();
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
         private readonly DateTime deadline;
         private readonly string answer;
@@ -136,15 +138,24 @@ namespace GranitePortable.Tests
                 }
                 FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 Button open = Find<Button>(form).FirstOrDefault(b => b.Text == "Open");
-                if (text != null)
+                if (text != null && answered.Add(form))
                 {
                     Messages.Add((string)text.GetValue(form));
-                    (Find<Button>(form).FirstOrDefault(b => b.Text == answer) ?? Find<Button>(form).First()).PerformClick();
+                    Button button = Find<Button>(form).FirstOrDefault(b => b.Text == answer) ?? Find<Button>(form).First();
+                    form.BeginInvoke(new MethodInvoker(button.PerformClick));
                 }
-                else if (open != null && fileToOpen != null)
+                else if (open != null && fileToOpen != null && answered.Add(form))
                 {
-                    Find<ComboBox>(form).ElementAt(1).Text = fileToOpen;
-                    open.PerformClick();
+                    // The dialog first goes to the file's folder, as it refuses a file while the
+                    // folder it shows (the last one used, which a test may have removed) is gone.
+                    ComboBox name = Find<ComboBox>(form).ElementAt(1);
+                    form.BeginInvoke(new MethodInvoker(delegate
+                    {
+                        name.Text = Path.GetDirectoryName(fileToOpen);
+                        open.PerformClick();
+                        name.Text = fileToOpen;
+                        open.PerformClick();
+                    }));
                 }
             }
         }
