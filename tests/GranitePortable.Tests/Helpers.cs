@@ -64,7 +64,7 @@ namespace GranitePortable.Tests
 
         public Server(int port, string arguments)
         {
-            process = Process.Start(new ProcessStartInfo("python3", "-u " + arguments)
+            process = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-u " + arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
