@@ -42,12 +42,12 @@ namespace GP_Uninstall
                 }
                 string filename = "Granite Portable/Settings/data.gp";
                 FileSystemAccessRule fsar = new
-                FileSystemAccessRule("Everyone",
+                FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
                FileSystemRights.FullControl, AccessControlType.Allow);
-                // Only the group section is loaded. The rule added below is written on top of it,
-                // so Everyone gets full control after the owner change above.
+                // The existing access rules are loaded and kept; the rule added below gives the
+                // current user, now the owner, full control on top of them.
                 DirectorySecurity directorySecurity1 = new
-                DirectorySecurity(filename, AccessControlSections.Group);
+                DirectorySecurity(filename, AccessControlSections.Access);
                 directorySecurity1.AddAccessRule(fsar);
                 Directory.SetAccessControl(filename, directorySecurity1);
                 // The progress values rise steadily from 5 to 100. A ProgressBar throws if given a
@@ -69,10 +69,10 @@ namespace GP_Uninstall
                 }
                 string filename = "Granite Portable/Settings/data1.gp";
                 FileSystemAccessRule fsar = new
-                FileSystemAccessRule("Everyone",
+                FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
                FileSystemRights.FullControl, AccessControlType.Allow);
                 DirectorySecurity directorySecurity1 = new
-                DirectorySecurity(filename, AccessControlSections.Group);
+                DirectorySecurity(filename, AccessControlSections.Access);
                 directorySecurity1.AddAccessRule(fsar);
                 Directory.SetAccessControl(filename, directorySecurity1);
                 progressBar1.Value = 10;
@@ -95,10 +95,10 @@ namespace GP_Uninstall
                 }
                 string filename = "Documents/Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}";
                 FileSystemAccessRule fsar = new
-                FileSystemAccessRule("Everyone",
+                FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
                FileSystemRights.FullControl, AccessControlType.Allow);
                 DirectorySecurity directorySecurity1 = new
-                DirectorySecurity(filename, AccessControlSections.Group);
+                DirectorySecurity(filename, AccessControlSections.Access);
                 directorySecurity1.AddAccessRule(fsar);
                 Directory.SetAccessControl(filename, directorySecurity1);
                 progressBar1.Value = 15;
@@ -237,10 +237,10 @@ namespace GP_Uninstall
                 }
                 string filename = System.IO.Path.GetPathRoot(System.Environment.CurrentDirectory);
                 FileSystemAccessRule fsar = new
-                FileSystemAccessRule("Everyone",
+                FileSystemAccessRule(WindowsIdentity.GetCurrent().User,
                FileSystemRights.FullControl, AccessControlType.Allow);
                 DirectorySecurity directorySecurity1 = new
-                DirectorySecurity(filename, AccessControlSections.Group);
+                DirectorySecurity(filename, AccessControlSections.Access);
                 directorySecurity1.AddAccessRule(fsar);
                 Directory.SetAccessControl(filename, directorySecurity1);
                 progressBar1.Value = 65;
