@@ -25,10 +25,15 @@ namespace Granite_Portable_Shield
             {
                 String path_ = open_.FileName;
                 String file_name = open_.SafeFileName;
+                bool installed = true;
 
                 Environment.CurrentDirectory = Application.StartupPath.Replace("Granite Portable", "");
 
-                if (file_name.Contains(".gptheme"))
+                if (!ZipFile.IsZipFile(path_))
+                {
+                    MessageBox.Show("This file is not a valid add-on or theme.");
+                }
+                else if (file_name.Contains(".gptheme"))
                 {
                     File.Copy(path_, "Granite Portable/Settings/Background/temp.gz", true);
 
@@ -41,10 +46,15 @@ namespace Granite_Portable_Shield
                         {
                             try
                             {
+                                if (!Path.GetFullPath(Path.Combine(directoryToExtractTo, e_.FileName)).StartsWith(Path.GetFullPath(directoryToExtractTo)))
+                                {
+                                    throw new IOException("The entry " + e_.FileName + " lies outside " + directoryToExtractTo);
+                                }
                                 e_.Extract(directoryToExtractTo, ExtractExistingFileAction.OverwriteSilently);
                             }
                             catch
                             {
+                                installed = false;
                                 if (File.Exists("Granite Portable/Settings/Error_Log.gp") == true)
                                 {
                                     System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable/Settings/Error_Log.gp", true);
@@ -69,7 +79,7 @@ namespace Granite_Portable_Shield
                     }
 
                     File.Delete("Granite Portable/Settings/Background/temp.gz");
-                    MessageBox.Show("Your theme has been installed.");
+                    MessageBox.Show(installed ? "Your theme has been installed." : "Your theme could not be fully installed.");
                     this.Close();
                 }
                 else if (file_name.Contains(".gpadd"))
@@ -85,10 +95,15 @@ namespace Granite_Portable_Shield
                         {
                             try
                             {
+                                if (!Path.GetFullPath(Path.Combine(directoryToExtractTo, e_.FileName)).StartsWith(Path.GetFullPath(directoryToExtractTo)))
+                                {
+                                    throw new IOException("The entry " + e_.FileName + " lies outside " + directoryToExtractTo);
+                                }
                                 e_.Extract(directoryToExtractTo, ExtractExistingFileAction.OverwriteSilently);
                             }
                             catch
                             {
+                                installed = false;
                                 if (File.Exists("Granite Portable/Settings/Error_Log.gp") == true)
                                 {
                                     System.IO.StreamWriter file = new System.IO.StreamWriter("Granite Portable/Settings/Error_Log.gp", true);
@@ -113,7 +128,7 @@ namespace Granite_Portable_Shield
                     }
 
                     File.Delete("Granite Portable/temp.gz");
-                    MessageBox.Show("Your add-on has been installed.");
+                    MessageBox.Show(installed ? "Your add-on has been installed." : "Your add-on could not be fully installed.");
                     this.Close();
                 }
                 else

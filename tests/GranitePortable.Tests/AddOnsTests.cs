@@ -81,10 +81,29 @@ namespace GranitePortable.Tests
         public void AnEntryThatCannotBeExtractedIsLogged()
         {
             Directory.CreateDirectory(Path.Combine(shield, "Settings/Background/Sky.jpg"));
-            Install(MakeZip("Nature.gptheme", "Sky.jpg", "Sky - Menu.jpg"), "Your theme has been installed.");
+            Install(MakeZip("Nature.gptheme", "Sky.jpg", "Sky - Menu.jpg"), "Your theme could not be fully installed.");
 
             Assert.Equal("new Sky - Menu.jpg", File.ReadAllText(Path.Combine(shield, "Settings/Background/Sky - Menu.jpg")));
             Assert.Equal("Error 500001", File.ReadAllLines(Path.Combine(shield, "Settings/Error_Log.gp"))[0]);
+        }
+
+        [Fact]
+        public void AFileThatIsNoArchiveIsRefusedAndLeavesNoCopy()
+        {
+            File.WriteAllText(downloads.Path("Nature.gptheme"), "not an archive");
+            Add_ons form = new Add_ons();
+            using (User user = new User("OK", downloads.Path("Nature.gptheme")))
+            {
+                form.Shown += (sender, e) =>
+                {
+                    ((Button)form.Controls["installaddons"]).PerformClick();
+                    form.Close();
+                };
+                Application.Run(form);
+                Assert.False(user.TimedOut);
+                Assert.Equal(new[] { "This file is not a valid add-on or theme." }, user.Messages);
+            }
+            Assert.False(File.Exists(Path.Combine(shield, "Settings/Background/temp.gz")));
         }
 
         [Fact]
