@@ -7,6 +7,7 @@ namespace LF_Update_List
     using System.Net;
     using System.Net.Mail;
     using System.Security.AccessControl;
+    using System.Security.Principal;
     using System.Windows.Forms;
     using System.Reflection;
 
@@ -15,6 +16,11 @@ namespace LF_Update_List
     /// </summary>
     public partial class Form1 : Form
     {
+        /// <summary>
+        /// Set once a download of the update has failed.
+        /// </summary>
+        private bool downloadfailed;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="Form1"/> class.
         /// </summary>
@@ -62,6 +68,7 @@ namespace LF_Update_List
                     msg.Body = errorctx;
                     SmtpClient smtpClient = new SmtpClient("mail.vendor.example", 26);
                     smtpClient.Credentials = loginInfo;
+                    smtpClient.EnableSsl = true;
                     smtpClient.Send(msg);
                 }
                 else
@@ -86,8 +93,8 @@ namespace LF_Update_List
             {
                 string OrigPath = @"Vault.{2559a1f2-21d7-11d4-bdaf-00c04f60b9f0}";
                 // Add the access control entry to the file.
-                FileSystemAccessRule rule = new FileSystemAccessRule("Everyone", FileSystemRights.FullControl, AccessControlType.Allow);
-                DirectorySecurity sec = new DirectorySecurity(OrigPath, AccessControlSections.Group); sec.AddAccessRule(rule);
+                FileSystemAccessRule rule = new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, AccessControlType.Allow);
+                DirectorySecurity sec = new DirectorySecurity(OrigPath, AccessControlSections.Access); sec.AddAccessRule(rule);
                 Directory.SetAccessControl(OrigPath, sec);
             }
             catch
@@ -229,6 +236,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void downloadicons1(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Downloads" +
@@ -244,6 +252,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void downloadicons2(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/GP_Folder" +
@@ -259,6 +268,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void downloadicons3(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Icon.i" +
@@ -274,6 +284,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void downloadicons4(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Music.i" +
@@ -289,6 +300,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void downloadicons5(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Pictur" +
@@ -304,6 +316,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void downloadicons6(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Icons";
             WebClient downloadicons = new WebClient();
             downloadicons.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Icons/Videos" +
@@ -319,6 +332,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void createdesktopini(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             // Folder.
             try
             {
@@ -444,7 +458,7 @@ namespace LF_Update_List
         {
             this.updateprogress.Text = "Downloading Granite Portable Shield";
             var client = new WebClient();
-            client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Granite" +
+            client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/Granite" +
     " Portable Shield.exe"), "Granite Portable/Granite Portable Shield.exe");
             this.progressBar1.Value = 35;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed1);
@@ -457,9 +471,10 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void Completed1(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Launcher";
             var client = new WebClient();
-            client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Granite" +
+            client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/Granite" +
     " Portable Launcher.exe"), "Granite Portable Launcher.exe");
             this.progressBar1.Value = 40;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed2);
@@ -472,6 +487,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void Completed2(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading License";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/EULA.txt"), "Granite Portable/EULA.txt");
@@ -486,9 +502,10 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void Completed5(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Uninstaller";
             var client = new WebClient();
-            client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/GP_Unins" +
+            client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/GP_Unins" +
     "tall.exe"), "Granite Portable/GP_Uninstall.exe");
             this.progressBar1.Value = 50;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed9);
@@ -501,9 +518,10 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void Completed9(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable config file";
             var client = new WebClient();
-            client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Granite" +
+            client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/Granite" +
     " Portable Shield.exe.config"), "Granite Portable/Granite Portable Shield.exe.config");
             this.progressBar1.Value = 55;
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(newtheme1);
@@ -516,6 +534,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme1(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -531,6 +550,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme2(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -546,6 +566,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme3(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -561,6 +582,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme4(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -576,6 +598,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme5(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -591,6 +614,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme6(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -606,6 +630,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme7(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -621,6 +646,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme8(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -636,6 +662,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme9(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -651,6 +678,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme10(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -666,6 +694,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme11(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -681,6 +710,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme12(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -696,6 +726,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme13(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -711,6 +742,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme14(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -726,6 +758,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme15(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -741,6 +774,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme16(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -756,6 +790,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme17(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -771,6 +806,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme18(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -786,6 +822,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme19(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -801,6 +838,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme20(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -816,6 +854,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme21(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -831,6 +870,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme22(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -846,6 +886,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme23(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -861,6 +902,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme24(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -876,6 +918,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme25(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -891,6 +934,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme26(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -906,6 +950,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme27(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -921,6 +966,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme28(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -936,6 +982,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme29(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -951,6 +998,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme30(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -966,6 +1014,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme31(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -981,6 +1030,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme32(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -996,6 +1046,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme33(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -1011,6 +1062,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme34(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -1026,6 +1078,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme35(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -1041,6 +1094,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void newtheme36(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Theme 2.0";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/Backgr" +
@@ -1056,6 +1110,7 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void settings(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Applying Settings";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/setting" +
@@ -1071,6 +1126,15 @@ namespace LF_Update_List
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
         private void Finished(object sender, AsyncCompletedEventArgs e)
         {
+            this.downloadfailed |= e.Error != null;
+            if (this.downloadfailed)
+            {
+                this.updateprogress.Text = "Failed";
+                MessageBox.Show("Update Failed! Some files could not be downloaded. Please run the update again.");
+                this.Close();
+                return;
+            }
+
             this.updateprogress.Text = "Complete";
             this.progressBar1.Value = 100;
             MessageBox.Show("Update Complete! The vault has been moved to Documents\\Vault. You will manually have to move your files.");

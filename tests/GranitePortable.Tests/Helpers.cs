@@ -55,8 +55,9 @@ namespace GranitePortable.Tests
     }
 
     /// <summary>
-    /// A python3 server from Debian's packages (http.server or smtpd) on this machine, started for
-    /// a test and stopped after; what it printed is read once it has stopped.
+    /// A python3 server on this machine (Debian's http.server, or a stand-in from stubs/Servers that
+    /// the build copies next to the tests), started for a test and stopped after; what it printed
+    /// is read once it has stopped.
     /// </summary>
     sealed class Server : IDisposable
     {
@@ -67,6 +68,7 @@ namespace GranitePortable.Tests
             process = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-u " + arguments)
             {
                 UseShellExecute = false,
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             });

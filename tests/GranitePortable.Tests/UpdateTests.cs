@@ -10,8 +10,8 @@ using Xunit;
 namespace GranitePortable.Tests
 {
     /// <summary>
-    /// A made update folder served at http://downloads.example/update/files1500/ (a hosts line
-    /// points the name at 127.0.0.1).
+    /// A made update folder served at http://downloads.example/update/files1500/ and over https (a
+    /// hosts line points the name at 127.0.0.1).
     /// </summary>
     public sealed class UpdateServer : IDisposable
     {
@@ -23,6 +23,7 @@ namespace GranitePortable.Tests
         public readonly string Files;
         private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly Server server;
+        private readonly Server https;
 
         public UpdateServer()
         {
@@ -45,11 +46,13 @@ namespace GranitePortable.Tests
             File.WriteAllText(Path.Combine(Files, "Granite Portable Shield.exe.config"), "<configuration />");
             File.WriteAllText(Path.Combine(Files, "settings.gp"), "settings 2.0");
             server = new Server(80, "-m http.server 80 --bind 127.0.0.1 --directory \"" + folder + "\"");
+            https = new Server(443, "https_server.py \"" + folder + "\"");
         }
 
         public void Dispose()
         {
             server.Dispose();
+            https.Dispose();
             Directory.Delete(folder, true);
         }
     }
@@ -108,9 +111,9 @@ namespace GranitePortable.Tests
 
         /// <summary>
         /// Runs the updater as its Main does, answering "Yes" and then the closing message, and
-        /// checks that it completed and started the launcher.
+        /// checks how it ended and that nothing it did at the end, such as starting the launcher, threw.
         /// </summary>
-        private static void Update()
+        private static void Update(string message = "Update Complete!", string status = "Complete", int progress = 100)
         {
             // Mono swallows what a handler posted to the UI thread throws, such as a failed start of
             // the launcher in Finished, so the test's own context records it.
@@ -127,9 +130,9 @@ namespace GranitePortable.Tests
                     Application.Run(form);
                     Assert.False(user.TimedOut);
                     Assert.Equal(2, user.Messages.Count);
-                    Assert.StartsWith("Update Complete!", user.Messages[1]);
-                    Assert.Equal("Complete", label.Text);
-                    Assert.Equal(100, bar.Value);
+                    Assert.StartsWith(message, user.Messages[1]);
+                    Assert.Equal(status, label.Text);
+                    Assert.Equal(progress, bar.Value);
                 }
             }
             finally
@@ -176,13 +179,46 @@ namespace GranitePortable.Tests
             }
         }
 
+        [Fact]
+        public void AFailedDownloadIsReportedAndTheLauncherIsNotStarted()
+        {
+            string launcher = Path.Combine(update.Files, "Granite Portable Launcher.exe");
+            File.Move(launcher, launcher + ".away");
+            try
+            {
+                using (Drive drive = OldDrive("false"))
+                {
+                    Update("Update Failed!", "Failed", 98);
+
+                    Assert.Equal(File.ReadAllBytes(Path.Combine(update.Files, "GP_Uninstall.exe")), File.ReadAllBytes(drive.Path("Granite Portable/GP_Uninstall.exe")));
+                }
+            }
+            finally
+            {
+                File.Move(launcher + ".away", launcher);
+            }
+        }
+
+        [Fact]
+        public void NoEndsTheUpdateWithoutTouchingTheDrive()
+        {
+            using (Drive drive = new Drive("Granite Portable/Settings"))
+            using (User user = new User("No"))
+            {
+                typeof(Form1).Assembly.EntryPoint.Invoke(null, null);
+                Assert.False(user.TimedOut);
+                Assert.StartsWith("Version 2.0 of Granite Portable is available.", Assert.Single(user.Messages));
+                Assert.False(Directory.Exists(drive.Path("Documents")));
+            }
+        }
+
         [Theory]
         [InlineData("true", 1)]
         [InlineData("false", 0)]
         public void UsageDataMailsTheErrorLogOnlyWhenShared(string shareusagedata, int mails)
         {
             using (Drive drive = OldDrive(shareusagedata))
-            using (Server mail = new Server(26, "-m smtpd -n -c DebuggingServer 127.0.0.1:26"))
+            using (Server mail = new Server(26, "mail_server.py"))
             {
                 Update();
 
