@@ -446,30 +446,30 @@ namespace LF_Update_List
             {
             }
 
-            this.Completed(null, null);
+            this.downloadshield(null, null);
         }
 
         /// <summary>
-        /// The Completed.
+        /// The downloadshield.
         /// </summary>
         /// <param name="sender">The sender<see cref="object"/>.</param>
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
-        private void Completed(object sender, AsyncCompletedEventArgs e)
+        private void downloadshield(object sender, AsyncCompletedEventArgs e)
         {
             this.updateprogress.Text = "Downloading Granite Portable Shield";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/Granite" +
     " Portable Shield.exe"), "Granite Portable/Granite Portable Shield.exe");
             this.progressBar1.Value = 35;
-            client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed1);
+            client.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadlauncher);
         }
 
         /// <summary>
-        /// The Completed1.
+        /// The downloadlauncher.
         /// </summary>
         /// <param name="sender">The sender<see cref="object"/>.</param>
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
-        private void Completed1(object sender, AsyncCompletedEventArgs e)
+        private void downloadlauncher(object sender, AsyncCompletedEventArgs e)
         {
             this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Launcher";
@@ -477,30 +477,30 @@ namespace LF_Update_List
             client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/Granite" +
     " Portable Launcher.exe"), "Granite Portable Launcher.exe");
             this.progressBar1.Value = 40;
-            client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed2);
+            client.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadlicense);
         }
 
         /// <summary>
-        /// The Completed2.
+        /// The downloadlicense.
         /// </summary>
         /// <param name="sender">The sender<see cref="object"/>.</param>
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
-        private void Completed2(object sender, AsyncCompletedEventArgs e)
+        private void downloadlicense(object sender, AsyncCompletedEventArgs e)
         {
             this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading License";
             var client = new WebClient();
             client.DownloadFileAsync(new Uri("http://downloads.example/update/files1500/EULA.txt"), "Granite Portable/EULA.txt");
             this.progressBar1.Value = 45;
-            client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed5);
+            client.DownloadFileCompleted += new AsyncCompletedEventHandler(downloaduninstaller);
         }
 
         /// <summary>
-        /// The Completed5.
+        /// The downloaduninstaller.
         /// </summary>
         /// <param name="sender">The sender<see cref="object"/>.</param>
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
-        private void Completed5(object sender, AsyncCompletedEventArgs e)
+        private void downloaduninstaller(object sender, AsyncCompletedEventArgs e)
         {
             this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable Uninstaller";
@@ -508,15 +508,15 @@ namespace LF_Update_List
             client.DownloadFileAsync(new Uri("https://downloads.example/update/files1500/GP_Unins" +
     "tall.exe"), "Granite Portable/GP_Uninstall.exe");
             this.progressBar1.Value = 50;
-            client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed9);
+            client.DownloadFileCompleted += new AsyncCompletedEventHandler(downloadconfig);
         }
 
         /// <summary>
-        /// The Completed9.
+        /// The downloadconfig.
         /// </summary>
         /// <param name="sender">The sender<see cref="object"/>.</param>
         /// <param name="e">The e<see cref="AsyncCompletedEventArgs"/>.</param>
-        private void Completed9(object sender, AsyncCompletedEventArgs e)
+        private void downloadconfig(object sender, AsyncCompletedEventArgs e)
         {
             this.downloadfailed |= e.Error != null;
             this.updateprogress.Text = "Downloading Granite Portable config file";
